@@ -1,0 +1,9 @@
+namespace KeyboardSports
+{
+    using UnityEngine;
+    public abstract class AbstractPlayerAnimator : MonoBehaviour
+    {
+
+        public abstract void Initialize(Player player);
+    }
+}

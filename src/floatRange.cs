@@ -1,0 +1,7 @@
+[System.Serializable]
+public class floatRange
+{
+    public float min;
+    public float max;
+
+}
