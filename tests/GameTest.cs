@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of the tests: the engine stand-in is one global state, so each test starts from a reset
+/// engine with its own PlayerPrefs and save folders, and records the engine's log.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly List<string> Log = new List<string>();
+    protected readonly string Folder = Path.Combine(Path.GetTempPath(), "ks-test-" + Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        EngineHost.Reset();
+        EngineHost.LogToConsole = false;
+        EngineHost.Logged += OnLog;
+        Application.persistentDataPath = Folder;
+        PlayerPrefs.Folder = Folder;
+        SceneManager.SetBuildScenes(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(SRScenes.All, s => s.name)), 1);
+    }
+
+    void OnLog(LogType type, string message) => Log.Add(message);
+
+    public virtual void Dispose()
+    {
+        EngineHost.Logged -= OnLog;
+        EngineHost.Reset();
+        if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
+    }
+
+    protected static string Layout(string name) => Resources.Load<TextAsset>("KeyboardLayouts/" + name).text;
+}
