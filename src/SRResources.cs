@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Resources;
 
@@ -6,6 +7,8 @@ using TypeSafe;
 
 public sealed partial class SRResources
 {
+    private static IList<IResource> __ts_internal_resources = default;
+
     // Otherwise, the compiler will add BeforeFieldInit to the class 
     static SRResources() {
 

@@ -74,7 +74,7 @@ namespace TypeSafe
             return result;
         }
 
-        public static void UnloadAll(IList<IResource> list)
+        public static void UnloadAll(this IList<IResource> list)
         {
             // A Resource<T> holds no loaded asset, so each entry has nothing to release.
             foreach (IResource resource in list) { }

@@ -89,7 +89,7 @@ namespace KeyboardSports
         public override void Initialize(Keyboard keyboard)
         {
             base.Initialize(keyboard);
-            keyboardVisualizer.Initialize(keyboard, generateColl: false);
+            keyboardVisualizer.Initialize(keyboard, createGraph: false);
 
             graph = new KeyboardGraph(keyboardVisualizer);
             player.Initialize(keyboard, keyboardVisualizer, graph, KeyCode.CapsLock);

@@ -361,7 +361,7 @@ namespace Skating
 					float distance = Vector3.Distance(visualKey.transform.position, spotLight.transform.position);
 					float t = spotligthLedFalloff.Evaluate(distance / (spotLight.CurRadius));
 					Color32 color = Color32.Lerp(ledControl.defaultColor, spotlightColor, t);
-					ledControl.TurnOnKeyExternal(visualKey.key, color);
+					ledControl.TurnOnKeyExternal(visualKey.key, color, true);
 				}
 			}
 		}

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using System.Collections;
 using System.Collections.Generic;
-using Music;
+using static WwiseFake.Music;
 using System;
 
 namespace WwiseFake

@@ -117,7 +117,7 @@ namespace KeyboardSports.Prototypes
 				}
 				else if (Animator.State == PlayerAnimator.AnimationState.crouch)
 				{ 
-					Animator.SetIdleState(instant:false, overrideAnimationState:true);
+					Animator.SetIdleState(instant:false, endStepSfx:true);
 				}
 			}
 			// Releasing the shoot key itself just forgets it.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Keyboard;
+using static KeyboardSports.Keyboard;
 using UnityEngine.SceneManagement;
 
 namespace KeyboardSports.Prototypes
@@ -23,7 +23,7 @@ namespace KeyboardSports.Prototypes
 		/// <summary>
 		/// Graph setup must follow visualizer initialization, which creates the keys it looks up.
 		/// </summary>
-		public override void Initialize(Keyboard.Keyboard keyboard)
+		public override void Initialize(Keyboard keyboard)
 		{
 			_keyboardVisualizer.Initialize(keyboard, true);
 			SetupGraph(_keyboardVisualizer);

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Keyboard;
+using static KeyboardSports.Keyboard;
 
 namespace KeyboardSports.Prototypes
 {

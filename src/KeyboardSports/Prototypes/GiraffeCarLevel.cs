@@ -81,7 +81,7 @@ namespace KeyboardSports.Prototypes
             }
             else
             {
-                speech.Say(duckText, waitUntilHidden: false, buffer: 2.5f);
+                speech.Say(duckText, autoClose: false, time: 2.5f);
                 yield return new WaitForSeconds(giraffeWaitTime);
 
                 //Terminate the speech bubble

@@ -30,7 +30,7 @@ namespace KeyboardSports.Prototypes
 		/// Unsubscribes from the previous keyboard first so re-initializing never doubles the
 		/// handlers.
 		/// </summary>
-		private void Initialize(KeyboardVisualizer keyboardVisualizer)
+		public void Initialize(KeyboardVisualizer keyboardVisualizer)
 		{
 			if (_keyboard != null)
 			{

@@ -128,7 +128,7 @@ namespace KeyboardSports.Prototypes
             }
             else
             {
-                StartCoroutine(_keyboardVisualizer.FadeKeys(_keyAlpha, 0f));
+                StartCoroutine(_keyboardVisualizer.FadeKeys(_keyAlpha, 0f, _keyFadeDuration));
                 _keyboardVisualizer.shouldShowHighlight = false;
             }
         }
@@ -370,14 +370,14 @@ namespace KeyboardSports.Prototypes
             {
                 _ongoingTransitionLevel._keyboardVisualizer.StopAllCoroutines();
                 _ongoingTransitionLevel._keyboardVisualizer.shouldShowHighlight = false;
-                StartCoroutine(_ongoingTransitionLevel._keyboardVisualizer.FadeKeys(_keyAlpha, 0f));
+                StartCoroutine(_ongoingTransitionLevel._keyboardVisualizer.FadeKeys(_keyAlpha, 0f, _keyFadeDuration));
                 _ongoingTransitionLevel = null;
             }
             
             // Stops any key fade still running so it cannot fight the fade-in below.
             _keyboardVisualizer.StopAllCoroutines();
             _keyboardVisualizer.shouldShowHighlight = true;
-            StartCoroutine(_keyboardVisualizer.FadeKeys(0f, _keyAlpha));
+            StartCoroutine(_keyboardVisualizer.FadeKeys(0f, _keyAlpha, _keyFadeDuration));
 
             // Waits one frame so the fades and cleanup start before the player is reset.
             yield return null;

@@ -50,7 +50,7 @@ namespace KeyboardSports.Prototypes
             _player.IgnoreInput = false;
             foreach (var connection in _connections)
             {
-                if (connection.ExitKey != RagdollKey.NONE)
+                if (connection.ExitKey != KeyCode.None)
                 {
                     ledControl.BlinkOn(connection.ExitVisualKey.key);
                 }

@@ -99,7 +99,7 @@ namespace KeyboardSports.Prototypes
             
             AudioManager.Instance.StopPlaylistFromName(musicPlaylist, 4);
 
-            StartCoroutine(TransitionOut());
+            StartCoroutine(TransitionOut(null));
         }
 
         /// <summary>

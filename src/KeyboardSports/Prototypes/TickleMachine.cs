@@ -1,7 +1,7 @@
 using Attributes;
 using System.Collections.Generic;
 using UnityEngine;
-using static Keyboard;
+using static KeyboardSports.Keyboard;
 
 namespace KeyboardSports.Prototypes {
     /// <summary>
