@@ -122,7 +122,7 @@ namespace Skating
 			playerMovement.WarpTo(key_pos_flattened);
 			playerMovement.Target = keyboardVisualizer.GetVisualKey(startKey);
 			// Clears any black fade at once so the brightness tween in the intro is visible.
-			CameraFader.Instance.SetBlack(false, immediate: true);
+			CameraFader.Instance.SetBlack(false, instant: true);
 			StartCoroutine(GameSequence());
 
 		}

@@ -45,7 +45,7 @@ namespace KeyboardSports.Prototypes
             
             AudioManager.Instance.StartPlaylistFromName(introMusic);
 
-            CameraFader.Instance.SetBlack(false, now: true);
+            CameraFader.Instance.SetBlack(false, instant: true);
 
             _player.IgnoreInput = false;
             foreach (var connection in _connections)

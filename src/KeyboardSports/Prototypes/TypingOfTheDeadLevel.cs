@@ -75,7 +75,7 @@ public class TypingOfTheDeadLevel : Level
     IEnumerator GameSequence()
     {
         yield return null;
-        CameraFader.Instance.SetBlack(black: false, free: true);
+        CameraFader.Instance.SetBlack(black: false, instant: true);
 
         var key = null as Keyboard.Key;
         _keyboardVisualizer.keyboard.OnKeyDown += (k) => key = k;

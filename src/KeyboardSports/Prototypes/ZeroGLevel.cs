@@ -29,7 +29,7 @@ public class ZeroGLevel : Level
     {
         yield return null;
         // Waits one frame before revealing the scene.
-        CameraFader.Instance.SetBlack(black: false, free: true);
+        CameraFader.Instance.SetBlack(black: false, instant: true);
 
         var key = null as Keyboard.Key;
         keyboardVisualizer.keyboard.OnKeyDown += (k) => key = k;

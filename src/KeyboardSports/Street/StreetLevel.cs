@@ -123,7 +123,7 @@ namespace KeyboardSports.Street
             // Waits one frame before fading in and starting stage transitions.
             yield return null;
 
-            CameraFader.Instance.SetBlack(false, hasDelay: true);
+            CameraFader.Instance.SetBlack(false, instant: false);
             StartCoroutine(StageTransitions());
             _player.IgnoreInput = false;
         }
