@@ -24,6 +24,8 @@ public abstract class GameTest : IDisposable
         Application.persistentDataPath = Folder;
         PlayerPrefs.Folder = Folder;
         SceneManager.SetBuildScenes(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(SRScenes.All, s => s.name)), 1);
+        // Each test is a new run of the game, whose first Music.Load reads wwise.xml again.
+        typeof(WwiseFake.Music).GetField("didLoadFiles", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
     }
 
     void OnLog(LogType type, string message) => Log.Add(message);

@@ -105,6 +105,8 @@ namespace UnityEngine
                 asset = new TextAsset { text = File.ReadAllText(file) };
             else if (typeof(T) == typeof(GameObject) || typeof(T).IsAbstract)
                 return null;
+            else if (typeof(T) == typeof(AudioClip) && Path.GetExtension(file).ToLowerInvariant() == ".wav")
+                asset = new AudioClip { length = AudioClip.WavLength(file) };
             else
                 asset = (Object)Activator.CreateInstance(typeof(T), true);
             asset.name = Path.GetFileNameWithoutExtension(file);
