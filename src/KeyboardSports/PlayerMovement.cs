@@ -9,6 +9,13 @@ namespace KeyboardSports
 		public bool isUsingPathFinder;
 		[SerializeField]
 		public bool isStoppingAtTarget;
+		[SerializeField]
+		public bool isAbletoSpin;
+		// Rate and sign (1 before any spin) of the last spin step, kept after the player stops.
+		[HideInInspector]
+		public float lastRotateSpeed;
+		[HideInInspector]
+		public float lastRotateDir = 1f;
 		private Rigidbody rigid;
         public Vector3? targetPosition_xz = null;
 		public Vector3 baseVelocity = Vector3.zero;
@@ -17,6 +24,8 @@ namespace KeyboardSports
 		KeyboardGraph.Node destNode, currentNode, nextNode;
 		KeyboardVisualizer visualKeyboard;
 		KeyboardVisualizer.VisualKey target;
+
+		public bool IsInSpotlight { get; set; }
 
 		/// <summary>
 		/// The setter keeps the pathfinder's start node in step with the current node.
@@ -116,6 +125,14 @@ namespace KeyboardSports
 						Clear();
 					}
 				}
+				// While short of the target the skater spins about Y, 8 degrees per unit moved,
+				// clockwise seen from above when moving toward +x.
+				else if (isAbletoSpin)
+				{
+					lastRotateSpeed = speed;
+					lastRotateDir = Mathf.Sign(MoveDir.x);
+					transform.Rotate(Vector3.up, Time.fixedDeltaTime * lastRotateSpeed * 8f * lastRotateDir);
+				}
 			}
 		}
 		// sets target position and isAtTarget to false
@@ -197,6 +214,12 @@ namespace KeyboardSports
 			targetPosition_xz = null;
 			target = null;
 			rigid.velocity = baseVelocity;
+		}
+
+		// ends the skating movement, and with it the spin; the last spin values stay for the outro
+		public void StopSkate()
+		{
+			Clear();
 		}
 
 		// gets the current node from the visual key, then puts the rigidbody to sleep, sets the position of the player to the new position
