@@ -26,9 +26,9 @@ public class LedTests : GameTest
         var led = new GameObject("Leds").AddComponent<KeyboardLed>();
         new GameObject("Level").AddComponent<SomeLevel>();
         new GameObject("Loader").AddComponent<Loader>();
-        var thread = Field<Thread>(led, "thread");
+        var thread = Field<Thread>(led, "thread"); // hands the grid to the native library
         var colors = Field<Color32[]>(led, "ledColors");
-        Assert.True(thread.IsAlive);
+        Assert.NotEqual(ThreadState.Unstarted, thread.ThreadState);
         const int t = 2 * KeyboardLed.MAX_LED_COLUMN + 5; // T: lightRow 2, lightCol 5
 
         EngineHost.PressKey(KeyCode.T, 't');

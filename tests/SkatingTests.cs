@@ -8,9 +8,11 @@ public class SkatingTests : GameTest
     public void MovingToAKeySpinsTheSkaterUntilStopSkate()
     {
         var keyboard = Scene.Keyboard();
-        var kv = Scene.Visualizer(keyboard);
-        var player = Scene.Player<PlayerMovement>();
+        var kv = TitleScene.KeyboardVisualizer();
+        kv.Initialize(keyboard);
+        var player = TitleScene.Player();
         var movement = player.GetComponent<PlayerMovement>();
+        movement.isUsingPathFinder = false;
         movement.runSpeed = 5f;
         movement.isAbletoSpin = true;
         player.Initialize(keyboard, kv, new KeyboardGraph(kv), KeyCode.F);
