@@ -27,5 +27,14 @@ namespace TMPro
         {
             Select();
         }
+
+        // While focused, the field takes the characters typed this frame, as the engine's field
+        // does from its keyboard events.
+        void Update()
+        {
+            if (isFocused)
+                foreach (var c in UnityEngine.Input.inputString)
+                    if (!char.IsControl(c)) text += c;
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using KeyboardSports;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -21,7 +22,7 @@ public abstract class GameTest : IDisposable
         EngineHost.Reset();
         EngineHost.LogToConsole = false;
         EngineHost.Logged += OnLog;
-        Application.persistentDataPath = Folder;
+        Application.persistentDataPath = Application.dataPath = Folder;
         PlayerPrefs.Folder = Folder;
         SceneManager.SetBuildScenes(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(SRScenes.All, s => s.name)), 1);
         // Each test is a new run of the game, whose first Music.Load reads wwise.xml again.
@@ -36,6 +37,21 @@ public abstract class GameTest : IDisposable
         EngineHost.Reset();
         if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
     }
+
+    /// <summary>As in the game's scenes: a Loader with the AudioManager as its child.</summary>
+    protected static Loader StartLoader()
+    {
+        var root = new GameObject("Loader");
+        root.SetActive(false);
+        var loader = root.AddComponent<Loader>();
+        new GameObject("Audio").AddComponent<AudioManager>().transform.parent = root.transform;
+        root.SetActive(true);
+        return loader;
+    }
+
+    /// <summary>Sets a serialized field, as the scene would.</summary>
+    protected static void Set(object target, string field, object value) =>
+        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
 
     protected static string Layout(string name) => Resources.Load<TextAsset>("KeyboardLayouts/" + name).text;
 }

@@ -18,12 +18,7 @@ public class LoaderTests : GameTest
     {
         PlayerPrefs.SetString("layout", "missing_layout");
         var levels = new[] { new GameObject("A").AddComponent<RecordingLevel>(), new GameObject("B").AddComponent<RecordingLevel>() };
-        var root = new GameObject("Loader");
-        root.SetActive(false);
-        var loader = root.AddComponent<Loader>();
-        var audio = new GameObject("Audio").AddComponent<AudioManager>();
-        audio.transform.parent = root.transform;
-        root.SetActive(true);
+        var loader = StartLoader();
         var down = new List<string>();
         loader.Keyboard.OnKeyDown += k => down.Add(k.humanName);
 
@@ -33,8 +28,7 @@ public class LoaderTests : GameTest
         Assert.Contains(Fallback, Log);
         Assert.Equal(new[] { "T" }, down);
         Assert.All(levels, l => Assert.Same(loader.Keyboard, l.keyboard));
-        Assert.Same(audio, AudioManager.Instance);
-        Assert.NotEmpty(audio.music.music);
+        Assert.NotEmpty(AudioManager.Instance.music.music);
 
         Log.Clear();
         PlayerPrefs.SetString("layout", "windows_default");
