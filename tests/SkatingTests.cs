@@ -7,7 +7,8 @@ public class SkatingTests : GameTest
     [Fact]
     public void MovingToAKeySpinsTheSkaterUntilStopSkate()
     {
-        var keyboard = Scene.Keyboard();
+        var keyboard = new Keyboard(new DefaultKeyboardInput());
+        keyboard.Load(Layout("windows_default"));
         var kv = TitleScene.KeyboardVisualizer();
         kv.Initialize(keyboard);
         var player = TitleScene.Player();
