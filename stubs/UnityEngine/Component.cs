@@ -73,22 +73,21 @@ namespace UnityEngine
             if (messages.TryGetValue((type, message), out var m)) return m;
             for (var t = type; t != null && m == null && t != typeof(Component); t = t.BaseType)
                 foreach (var candidate in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (candidate.Name == message && !candidate.IsAbstract) { m = candidate; break; }
+                    if (candidate.Name == message && !candidate.IsAbstract && candidate.GetParameters().Length == 0) { m = candidate; break; }
             return messages[(type, message)] = m;
         }
 
         internal bool HasMessage(string message) => this is MonoBehaviour && FindMessage(GetType(), message) != null;
 
         /// <summary>Calls an engine message; an exception is logged and the loop goes on, as in the engine.</summary>
-        internal void SendMessage(string message, params object[] args)
+        internal void SendMessage(string message)
         {
             if (!(this is MonoBehaviour mb)) return;
             var method = FindMessage(GetType(), message);
             if (method == null) return;
             try
             {
-                var parameters = method.GetParameters();
-                var result = method.Invoke(this, parameters.Length == 0 ? null : args);
+                var result = method.Invoke(this, null);
                 if (result is IEnumerator routine) mb.StartCoroutine(routine);
             }
             catch (TargetInvocationException e)
