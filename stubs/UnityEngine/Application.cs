@@ -78,7 +78,8 @@ namespace UnityEngine
 
         /// <summary>
         /// The file under the Resources folder whose name without extension is the path. Text
-        /// assets hold the file's text; other kinds of asset are blank placeholders.
+        /// assets hold the file's text, textures its decoded image; other kinds of asset are blank
+        /// placeholders.
         /// </summary>
         public static T Load<T>(string path) where T : Object
         {
@@ -103,6 +104,12 @@ namespace UnityEngine
             Object asset;
             if (typeof(T).IsAssignableFrom(typeof(TextAsset)) && IsText(file))
                 asset = new TextAsset { text = File.ReadAllText(file) };
+            else if (typeof(T) == typeof(Texture2D))
+            {
+                var texture = new Texture2D(4, 4, TextureFormat.RGBA32, false);
+                texture.LoadImage(File.ReadAllBytes(file));
+                asset = texture;
+            }
             else if (typeof(T) == typeof(GameObject) || typeof(T).IsAbstract)
                 return null;
             else

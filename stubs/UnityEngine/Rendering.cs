@@ -1,6 +1,6 @@
 // Stand-in for the engine's rendering side: renderers, materials, meshes, cameras and textures
-// hold their state and draw nothing. A camera does the projection maths; a render texture stays
-// blank, since nothing is drawn.
+// hold their state and draw nothing. A camera does the projection maths; rendering fills its
+// target texture with its background colour, since nothing else is drawn.
 using System;
 using System.Collections.Generic;
 
@@ -136,7 +136,11 @@ namespace UnityEngine
             }
         }
 
-        public void Render() { }
+        /// <summary>Clears the target texture to the background colour; no objects are drawn.</summary>
+        public void Render()
+        {
+            if (targetTexture != null) Array.Fill(targetTexture.pixels, (Color32)backgroundColor);
+        }
 
         float HalfHeight => Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 

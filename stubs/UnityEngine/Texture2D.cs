@@ -1,5 +1,5 @@
 // Stand-in for the engine's Texture2D and ImageConversion: real pixels, read from the active
-// render texture (which the stand-in renderer leaves blank) and encoded to and decoded from PNG
+// render texture (which the stand-in renderer only clears) and encoded to and decoded from PNG
 // by SixLabors.ImageSharp. Row 0 is the bottom row, as in the engine.
 using System;
 using System.IO;
