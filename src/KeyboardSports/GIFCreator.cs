@@ -487,8 +487,8 @@ namespace KeyboardSports
             // A seconds value of -1 means save the whole buffer.
             if (seconds == -1f)
             {
-                // After wrapping, the oldest frame sits right after the write position.
-                startIndex = hasLooped ? frameIndex + 1 : 0;
+                // After wrapping, the oldest frame sits at the write position.
+                startIndex = hasLooped ? frameIndex : 0;
                 iterations = hasLooped ? frames.Length : frameIndex;
             }
             else
@@ -500,7 +500,7 @@ namespace KeyboardSports
                     iterations = Mathf.Clamp(requestedSize, 0, MAX_FRAME_COUNT);
                     if (requestedSize > MAX_FRAME_COUNT)
                     {
-                        startIndex = frameIndex + 1;
+                        startIndex = frameIndex;
                         iterations = frames.Length;
                     }
                     else
