@@ -55,7 +55,7 @@ namespace UnityEngine
     {
         internal int m_Mask;
 
-        public static Dictionary<string, int> LayerNames = new Dictionary<string, int> { { "Default", 0 } };
+        internal static Dictionary<string, int> LayerNames = new Dictionary<string, int> { { "Default", 0 } };
 
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
 

@@ -15,9 +15,9 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta * timeScale;
-        public static float unscaledDeltaTime => frameDelta;
+        internal static float unscaledDeltaTime => frameDelta;
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
+        internal static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
         public static int frameCount { get; private set; }
 
@@ -53,7 +53,7 @@ namespace UnityEngine
     {
         public EventType type { get; set; }
         public KeyCode keyCode { get; set; }
-        public char character { get; set; }
+        internal char character { get; set; }
         public bool shift { get; internal set; }
         public bool isKey => type == EventType.KeyDown || type == EventType.KeyUp;
         public static Event current { get; internal set; }

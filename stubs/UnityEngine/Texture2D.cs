@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         internal Color32[] pixels;
 
-        public TextureFormat format { get; private set; }
+        internal TextureFormat format { get; private set; }
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
