@@ -6,14 +6,21 @@ using Xunit;
 
 public class KeyboardTests : GameTest
 {
-    [Fact]
-    public void TypedKeyReachesOnKeyDownAsTheLayoutsKey()
+    /// <summary>The keyboard as Loader joins it: the default input, started, and the windows_default layout.</summary>
+    static Keyboard Listening()
     {
         var input = new DefaultKeyboardInput();
         var keyboard = new Keyboard(input);
         keyboard.Load(Layout("windows_default"));
         keyboard.SetListening(true);
         input.Start();
+        return keyboard;
+    }
+
+    [Fact]
+    public void TypedKeyReachesOnKeyDownAsTheLayoutsKey()
+    {
+        var keyboard = Listening();
         var down = new List<string>();
         var up = new List<string>();
         keyboard.OnKeyDown += k => down.Add(k.humanName);
@@ -31,11 +38,7 @@ public class KeyboardTests : GameTest
     [Fact]
     public void ShiftWithoutKeyEventsIsReportedThroughTheModifier()
     {
-        var input = new DefaultKeyboardInput();
-        var keyboard = new Keyboard(input);
-        keyboard.Load(Layout("windows_default"));
-        keyboard.SetListening(true);
-        input.Start();
+        var keyboard = Listening();
         var events = new List<string>();
         keyboard.OnKeyDown += k => events.Add("down " + k.humanName);
         keyboard.OnKeyUp += k => events.Add("up " + k.humanName);
