@@ -84,7 +84,7 @@ namespace UnityEngine
             var go = target as GameObject ?? (target as Component)?.gameObject;
             if (go == null) return;
             if (go.transform.parent == null) go.dontDestroyOnLoad = true;
-            else Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+            else Debug.LogWarning("DontDestroyOnLoad: '" + go.name + "' has a parent, so it is not kept across scene loads");
         }
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
