@@ -12,23 +12,18 @@ namespace UnityEngine
 
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfInternal = true;
-        internal bool activeInHierarchyCached;
         internal bool dontDestroyOnLoad;
         internal int scene;
 
         public GameObject() : this("New Game Object") { }
 
-        public GameObject(string name) : this(name, true) { }
-
-        internal GameObject(string name, bool active)
+        public GameObject(string name)
         {
             this.name = name;
-            activeSelfInternal = active;
             scene = SceneManagement.SceneManager.sceneForNewObjects;
             var t = new Transform { gameObjectInternal = this };
             components.Add(t);
             all.Add(this);
-            activeInHierarchyCached = activeInHierarchy;
         }
 
         public Transform transform => (Transform)components[0];
@@ -97,12 +92,7 @@ namespace UnityEngine
         internal void RefreshActive()
         {
             if (m_Destroyed) return;
-            bool now = activeInHierarchy;
-            if (now != activeInHierarchyCached || now)
-            {
-                activeInHierarchyCached = now;
-                foreach (var c in components.ToArray()) c.RefreshState();
-            }
+            foreach (var c in components.ToArray()) c.RefreshState();
             foreach (var child in transform.children.ToArray()) child.gameObject.RefreshActive();
         }
 

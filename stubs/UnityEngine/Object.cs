@@ -117,7 +117,7 @@ namespace UnityEngine
 
         static GameObject CloneObjects(GameObject original, Transform parent, Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(original.name, false) { tag = original.tag, layer = original.layer, activeSelfInternal = original.activeSelf };
+            var copy = new GameObject(original.name) { tag = original.tag, layer = original.layer, activeSelfInternal = original.activeSelf };
             map[original] = copy;
             map[original.transform] = copy.transform;
             var t = copy.transform;
@@ -130,7 +130,6 @@ namespace UnityEngine
             {
                 if (c is Transform || !IsAlive(c)) continue;
                 var cc = (Component)Activator.CreateInstance(c.GetType(), true);
-                FillSerializedDefaults(cc);
                 cc.gameObjectInternal = copy;
                 copy.components.Add(cc);
                 map[c] = cc;
