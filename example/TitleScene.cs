@@ -30,14 +30,23 @@ public static class TitleScene
         Set(level, "moveOutPos", moveOutPos);
         level.gameObject.SetActive(true);
 
+        Loader();
+        return player;
+    }
+
+    /// <summary>
+    /// As in every scene of the game: a Loader with the AudioManager as its child. Activating it
+    /// starts the game in this scene.
+    /// </summary>
+    public static Loader Loader()
+    {
         var loader = Inactive("Loader");
-        loader.AddComponent<Loader>();
-        var audio = Inactive("AudioManager");
+        var audio = new GameObject("AudioManager");
         audio.transform.parent = loader.transform;
         audio.AddComponent<AudioManager>();
-        audio.SetActive(true);
+        var component = loader.AddComponent<Loader>();
         loader.SetActive(true);
-        return player;
+        return component;
     }
 
     /// <summary>

@@ -38,20 +38,10 @@ public abstract class GameTest : IDisposable
         if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
     }
 
-    /// <summary>As in the game's scenes: a Loader with the AudioManager as its child.</summary>
-    protected static Loader StartLoader()
-    {
-        var root = new GameObject("Loader");
-        root.SetActive(false);
-        var loader = root.AddComponent<Loader>();
-        new GameObject("Audio").AddComponent<AudioManager>().transform.parent = root.transform;
-        root.SetActive(true);
-        return loader;
-    }
+    protected static Loader StartLoader() => TitleScene.Loader();
 
     /// <summary>Sets a serialized field, as the scene would.</summary>
-    protected static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+    protected static void Set(object target, string field, object value) => TitleScene.Set(target, field, value);
 
     protected static string Layout(string name) => Resources.Load<TextAsset>("KeyboardLayouts/" + name).text;
 }
