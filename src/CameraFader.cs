@@ -36,9 +36,16 @@ public class CameraFader : KeyboardSportsSingleton<CameraFader>
         get { return eyesShut; }
     }
 
+    /// <summary>
+    /// Fades the black in or out; clearing it clears a closed circle too, over the same fade.
+    /// </summary>
     public void SetBlack(bool black = true, bool instant = false)
     {
         Animate(Effect.Black, blackValue, black ? 1f : 0f, instant ? 0f : fadeSeconds, v => blackValue = v, null);
+        if (!black)
+        {
+            Animate(Effect.Circle, circleValue, 0f, instant ? 0f : fadeSeconds, v => circleValue = v, null);
+        }
     }
 
     public void SetEyesBlack(bool black, bool instant)
@@ -63,6 +70,7 @@ public class CameraFader : KeyboardSportsSingleton<CameraFader>
 
     public void OpenEyes(float duration = 1, Action onDone = null)
     {
+        TakeOverBlack();
         eyesShut = false;
         Animate(Effect.Eyes, closedEyesValue, 0f, duration, v => closedEyesValue = v, onDone);
     }
@@ -73,6 +81,7 @@ public class CameraFader : KeyboardSportsSingleton<CameraFader>
     /// </summary>
     public void OpenEyesFast(float duration)
     {
+        TakeOverBlack();
         eyesShut = false;
         float from = closedEyesValue;
         Animate(Effect.Eyes, 0f, 1f, duration, t => closedEyesValue = Mathf.Lerp(from, 0f, 1f - (1f - t) * (1f - t)), null);
@@ -85,13 +94,13 @@ public class CameraFader : KeyboardSportsSingleton<CameraFader>
     }
 
     /// <summary>
-    /// Closes and opens the eyes again, each half of the duration.
+    /// Blinks (closes and opens the eyes), then closes them for good, each a third of the duration.
     /// </summary>
     public void BlinkEyes(float duration)
     {
-        eyesShut = false;
+        eyesShut = true;
         float from = closedEyesValue;
-        Animate(Effect.Eyes, 0f, 1f, duration, t => closedEyesValue = t < 0.5f ? Mathf.Lerp(from, 1f, t * 2f) : Mathf.Lerp(1f, 0f, t * 2f - 1f), null);
+        Animate(Effect.Eyes, 0f, 3f, duration, t => closedEyesValue = t < 1f ? Mathf.Lerp(from, 1f, t) : t < 2f ? Mathf.Lerp(1f, 0f, t - 1f) : Mathf.Lerp(0f, 1f, t - 2f), null);
     }
 
     public void CloseCircle(Vector3 worldPosition, Vector3 offset, float duration = 0.65f)
@@ -108,6 +117,16 @@ public class CameraFader : KeyboardSportsSingleton<CameraFader>
     {
         circleTarget = target;
         Animate(Effect.Circle, circleValue, 1f, duration, v => circleValue = v, null);
+    }
+
+    /// <summary>
+    /// Opening eyes take over the black: they start at least as closed as the black covered, and
+    /// the black clears at once, so the scene shows as they open.
+    /// </summary>
+    private void TakeOverBlack()
+    {
+        closedEyesValue = Mathf.Max(closedEyesValue, blackValue);
+        Animate(Effect.Black, blackValue, 0f, 0f, v => blackValue = v, null);
     }
 
     /// <summary>

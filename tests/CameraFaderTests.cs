@@ -36,4 +36,43 @@ public class CameraFaderTests : GameTest
         Assert.False(fader.IsAnimating);
         Assert.Equal(1f, Value(fader, "blackValue"));
     }
+
+    [Fact]
+    public void OpeningEyesTakeOverTheBlack()
+    {
+        var fader = CameraFader.Instance;
+        fader.SetBlack(true, true);
+        fader.OpenEyes(0.5f);
+        Assert.Equal(0f, Value(fader, "blackValue"));
+        Assert.Equal(1f, Value(fader, "closedEyesValue"));
+
+        EngineHost.RunSeconds(0.6f);
+        Assert.Equal(0f, Value(fader, "blackValue"));
+        Assert.Equal(0f, Value(fader, "closedEyesValue"));
+    }
+
+    [Fact]
+    public void ClearingTheBlackReopensAClosedCircle()
+    {
+        var fader = CameraFader.Instance;
+        fader.CloseCircle(Vector3.zero, Vector3.zero, 0.2f);
+        EngineHost.RunSeconds(0.3f);
+        Assert.Equal(1f, Value(fader, "circleValue"));
+
+        fader.SetBlack(false, true);
+        Assert.Equal(0f, Value(fader, "circleValue"));
+    }
+
+    [Fact]
+    public void BlinkOpensTheEyesThenEndsWithThemShut()
+    {
+        var fader = CameraFader.Instance;
+        fader.BlinkEyes(0.6f);
+        EngineHost.RunSeconds(0.36f);
+        Assert.InRange(Value(fader, "closedEyesValue"), 0f, 0.5f);
+
+        EngineHost.RunSeconds(0.3f);
+        Assert.Equal(1f, Value(fader, "closedEyesValue"));
+        Assert.True(fader.AreEyesBlack);
+    }
 }
