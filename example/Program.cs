@@ -1,9 +1,10 @@
-// The start: plays the engine's part for the game's first playable scene, "0 Title". It sets up
-// the engine stand-in, builds the scene's objects, runs the player loop at 60 frames a second of
-// game time and types the keys read from standard input: each character presses and releases
-// that key ({Name} presses the KeyCode of that name, e.g. {Return}). After each line, once the
-// player has stopped, it prints the key the player stands on. It ends when the game loads
-// another scene, or at the end of input.
+// The start: plays the engine's part, from the build's scene 0, "00 Splash", as the engine starts
+// it. It sets up the engine stand-in, builds the splash scene's objects and runs the player loop
+// at 60 frames a second of game time; when the splash loads "0 Title" it builds the title's
+// objects, then types the keys read from standard input: each character presses and releases
+// that key ({Name} presses the KeyCode of that name, e.g. {Return}). At each scene load it prints
+// the scene and the playlists playing; after each line, once the player has stopped, the key the
+// player stands on. It ends when the game loads a scene after the title, or at the end of input.
 using System;
 using System.IO;
 using System.Linq;
@@ -23,14 +24,29 @@ public static class Program
         EngineHost.LogToConsole = true;
         EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
         PlayerPrefs.Folder = Application.persistentDataPath;
-        SceneManager.SetBuildScenes(SRScenes.All.Select(s => s.name).ToArray(), (int)SRScenes._0_Title);
+        SceneManager.SetBuildScenes(SRScenes.All.Select(s => s.name).ToArray(), (int)SRScenes._00_Splash);
 
         string loaded = null;
-        Action<UnityEngine.SceneManagement.Scene, LoadSceneMode> onLoad = (scene, mode) => loaded = "The game loads scene " + scene.buildIndex + ": " + scene.name;
+        Player player = null;
+        Action<UnityEngine.SceneManagement.Scene, LoadSceneMode> onLoad = (scene, mode) =>
+        {
+            var playing = AudioManager.Instance.music.music.Where(p => p.isPlaying).Select(p => p.name).ToArray();
+            var line = "The game loads scene " + scene.buildIndex + ": " + scene.name + " (music: " + (playing.Length > 0 ? string.Join(", ", playing) : "none") + ")";
+            if (scene.buildIndex == (int)SRScenes._0_Title)
+            {
+                Console.WriteLine(line);
+                player = TitleScene.Build();
+            }
+            else
+            {
+                loaded = line;
+            }
+        };
         EngineHost.SceneLoaded += onLoad;
         try
         {
-            var player = TitleScene.Build();
+            SplashScene.Build();
+            EngineHost.RunUntil(() => player != null, MaxFramesPerLine);
             var movement = player.movement;
             var body = player.GetComponent<Rigidbody>();
             var keyboard = UnityEngine.Object.FindObjectOfType<KeyboardVisualizer>();

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using KeyboardSports;
 using UnityEngine;
+using WwiseFake;
 
 /// <summary>
 /// The objects of the scene "0 Title", made from the game's own classes as the engine would load
@@ -35,15 +36,16 @@ public static class TitleScene
     }
 
     /// <summary>
-    /// As in every scene of the game: a Loader with the AudioManager as its child. Activating it
-    /// starts the game in this scene.
+    /// As in every scene of the game: a Loader with the AudioManager as its child, given the
+    /// transitions set in its inspector, if any. Activating it starts the game in this scene.
     /// </summary>
-    public static Loader Loader()
+    public static Loader Loader(List<Music.MusicTransition> transitions = null)
     {
         var loader = Inactive("Loader");
         var audio = new GameObject("AudioManager");
         audio.transform.parent = loader.transform;
-        audio.AddComponent<AudioManager>();
+        var audioManager = audio.AddComponent<AudioManager>();
+        if (transitions != null) audioManager.music.transitions = transitions;
         var component = loader.AddComponent<Loader>();
         loader.SetActive(true);
         return component;
@@ -100,7 +102,7 @@ public static class TitleScene
         return player;
     }
 
-    static GameObject Inactive(string name)
+    public static GameObject Inactive(string name)
     {
         var go = new GameObject(name);
         go.SetActive(false);

@@ -5,7 +5,7 @@ using Xunit;
 public class StartTests : GameTest
 {
     [Fact]
-    public void TypedKeysWalkTheTitleAndReturnLoadsTheFakeSport()
+    public void TheSplashStartsTheTitleWhoseKeysWalkAndReturnLoadsTheFakeSportWithItsMusic()
     {
         var output = new StringWriter();
         var console = Console.Out;
@@ -20,7 +20,9 @@ public class StartTests : GameTest
         }
 
         var lines = output.ToString();
+        Assert.Contains("The game loads scene 1: 0 Title (music: title)\n", lines);
         Assert.Contains("The player stands on T\nThe player stands on Space\nThe player stands on H\nThe player stands on =\n", lines);
-        Assert.EndsWith("The player is off the keyboard\nThe game loads scene 2: 3 fake sport\n", lines);
+        Assert.Contains("The player is off the keyboard\n", lines);
+        Assert.EndsWith("The game loads scene 2: 3 fake sport (music: sport)\n", lines);
     }
 }
