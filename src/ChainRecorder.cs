@@ -62,6 +62,7 @@ public class ChainRecorder : MonoBehaviour
 		if(a_index == -1 || b_index == -1)
 		{
 			Debug.LogError($"a_index: {a_index}\nb_index: {b_index}\ndistance: {distance}\nstart: {start}\nend: {end}");
+			return new TransformInfo { position = recordings[Mathf.Max(a_index, b_index)].position };
 		}
 
 
