@@ -37,9 +37,9 @@ public static class Helper
         {
             length = dotNumerator / dotDenominator;
 
-            // The line direction is normalized first, so lineVec's magnitude does not change where
+            // The parameter is applied to lineVec as given, so lineVec's magnitude does not change where
             // the point lands.
-            var vector = SetVectorLength(lineVec, length);
+            var vector = lineVec * length;
 
             intersection = linePoint + vector;
 
