@@ -98,6 +98,8 @@ namespace KeyboardSports {
 			ArrowCollider.enabled = false;
 			didHit = false;
 			gameObject.layer = LayerMask.NameToLayer("ArenaBullet");
+			isDying = false;
+			dyingTimer = 0;
 
 			
 		}
