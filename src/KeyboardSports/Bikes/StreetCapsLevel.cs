@@ -237,7 +237,7 @@ namespace KeyboardSports.Bikes {
 			});
 			ledControl.BlinkOff(capsLockKey);
 			PlayerMovement movement = (PlayerMovement)player.movement;
-			movement.Target = keyboardVisualizer.GetVisualKey(KeyCode.CapsLock);
+			movement.Target = endVk;
 			// Uses the end key's position captured earlier, before the wait, and treats within 0.5
 			// units as arrival.
 			yield return new WaitUntil(() => Vector3.Distance(player.transform.position, endKeyPos) < 0.5f);
