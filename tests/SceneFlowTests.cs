@@ -56,6 +56,24 @@ public class SceneFlowTests : GameTest
     }
 
     [Fact]
+    public void FallingLevelWaitsForTheSKeyBeforeTheNextScene()
+    {
+        var level = TitleScene.Inactive("FallingLevel").AddComponent<FallingLevel>();
+        Set(level, "player", TitleScene.Player());
+        Set(level, "keyboardVisualizer", TitleScene.KeyboardVisualizer());
+        level.gameObject.SetActive(true);
+        StartLoader();
+        var scene = Active;
+
+        EngineHost.RunSeconds(6);
+        Assert.Equal(scene, Active);
+
+        Tap(KeyCode.S);
+        EngineHost.RunSeconds(1);
+        Assert.NotEqual(scene, Active);
+    }
+
+    [Fact]
     public void HoldAnyTwoNeedsTwoKeysHeldForHoldTime()
     {
         ChapterScreen("holdAnyTwo", true);

@@ -48,18 +48,18 @@ namespace KeyboardSports
 
             bool gotBothSkis = false;
             
+            Keyboard.Key key = null;
+            // A handler is added to the key event once, before this loop, and is never
+            // removed.
+            keyboardVisualizer.keyboard.OnKeyDown += (k) =>
+            {
+                key = k;
+            };
+
             while (!gotBothSkis)
             {
-                Keyboard.Key key = null;
-                // A new handler is added to the key event on every frame of this loop and is never
-                // removed.
-                keyboardVisualizer.keyboard.OnKeyDown += (k) =>
-                {
-                    key = k;
-                };
-
-                // key is still null on this check, because the handler can only fire later.
-                if (key == null || key.unitycodeValue != KeyboardInput.UnitycodeToFalseScancode(KeyCode.S))
+                // key stays null on this check until the handler fires on a key press.
+                if (key != null && key.unitycodeValue == KeyboardInput.UnitycodeToFalseScancode(KeyCode.S))
                 {
                     gotBothSkis = true;
                 }
