@@ -51,6 +51,19 @@ public class KeyboardTests : GameTest
         Assert.Equal(new[] { "down LeftShift", "up LeftShift" }, events);
     }
 
+    [Fact]
+    public void EscapeIsFirstDownOnlyOnTheFrameOfItsPress()
+    {
+        var keyboard = Listening();
+
+        keyboard.OnKeyEvent(new KeyboardInput.KeyboardEvent { type = KeyboardInput.KeyboardEvent.EventType.scancode, scancode = Keyboard.escapeScancode, state = true });
+        Assert.True(keyboard.IsEscapeFirstDownFrame);
+        EngineHost.Frame();
+
+        Assert.True(keyboard.IsEscapeDown);
+        Assert.False(keyboard.IsEscapeFirstDownFrame);
+    }
+
     const string TwoRows =
         "<keyboard><row>" +
         "<key value=\"1C\" flag=\"1\" humanName=\"Enter\" unityValue=\"13\" width=\"1\" height=\"1\" />" +

@@ -19,7 +19,12 @@ namespace KeyboardSports
         public delegate void OnKeyDelegate(Key key);
         public event OnKeyDelegate OnKeyDown;
         public event OnKeyDelegate OnKeyUp;
-        public bool IsEscapeFirstDownFrame { get; private set; }
+        public bool IsEscapeFirstDownFrame
+        {
+            get { return escapeFirstDownFrame == Time.frameCount; }
+            private set { escapeFirstDownFrame = value ? Time.frameCount : -1; }
+        }
+        private int escapeFirstDownFrame = -1;
         public bool IsEscapeDown { get; private set; }
         /// <summary>
         /// Escape is handled apart from the layout and never fires OnKeyDown or OnKeyUp.
