@@ -124,8 +124,8 @@ namespace KeyboardSports.Meditation
             while (animationStatus < 1)
             {
                 // Status can overshoot 1 on the last frame, so floats may land slightly past their
-                // target; a duration of 0 makes status infinite and the interpolation not finite.
-                animationStatus = (Time.time - startTime) / duration;
+                // target; a duration of 0 jumps straight to the target.
+                animationStatus = duration > 0 ? (Time.time - startTime) / duration : 1f;
 
                 for (var i = 0; i < comp.fields.Length; i++)
                 {
