@@ -168,13 +168,14 @@ namespace KeyboardSports.Meditation
 
             var animationStatus = 0f;
             var openHoleStartTime = Time.time;
+            var startScale = transform.localScale;
 
             while (animationStatus < 1)
             {
                 // Clamped so the final scale is exactly zero before Destroy.
                 animationStatus = Mathf.Clamp01((Time.time - openHoleStartTime) / closeHoleDuration);
 
-                transform.localScale = Vector3.one - new Vector3(animationStatus, animationStatus, animationStatus);
+                transform.localScale = Vector3.Lerp(startScale, Vector3.zero, animationStatus);
 
 
                 yield return new WaitForEndOfFrame();
