@@ -272,6 +272,11 @@ namespace KeyboardSports
                 nightmare.walls.startPosition = nightmare.walls.objectTransform.localPosition;
                 nightmare.floor.startPosition = nightmare.floor.objectTransform.localPosition;
 
+                for (int p = 0; p < nightmare.pillarsMove.Length; p++)
+                {
+                    nightmare.pillarsMove[p].startPosition = nightmare.pillarsMove[p].objectTransform.localPosition;
+                }
+
                 // Curtains are collected from renderers under the parent at runtime, so any child
                 // renderer becomes a curtain.
                 Renderer[] curtainObjects = nightmare.curtains.curtainsParent.GetComponentsInChildren<Renderer>();
