@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 using System.IO;
 using System;
-using Diagnostics = System.Diagnostics;
 using TMPro;
 using KeyboardSports;
 
@@ -178,9 +177,8 @@ namespace Credits
 
         public void ExitGame()
         {
-            // Ends the process at once, with no normal shutdown, so OnDisable handlers are not
-            // guaranteed to run.
-            Diagnostics.Process.GetCurrentProcess().Kill();
+            PlayerPrefs.Save();
+            Application.Quit();
         }
 
         void Update() {

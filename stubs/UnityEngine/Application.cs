@@ -20,6 +20,9 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static string dataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "Data");
         public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "KeyboardSports");
+
+        /// <summary>Ends play: every live behaviour gets OnApplicationQuit; the host decides when the process exits.</summary>
+        public static void Quit() => EngineHost.Quit();
     }
 
     public static class PlayerPrefs

@@ -128,6 +128,11 @@ namespace UnityEngine
             behaviours.RemoveAll(b => !Object.IsAlive(b));
         }
 
+        internal static void Quit()
+        {
+            foreach (var mb in Live()) mb.SendMessage("OnApplicationQuit");
+        }
+
         static IEnumerable<MonoBehaviour> Live() => behaviours.ToArray().Where(b => b.isActiveAndEnabled);
 
         static void ResumeCoroutines(bool endOfFrame)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
 using Beldevik.Services;
 using I2.Loc;
 using JetBrains.Annotations;
@@ -94,7 +93,8 @@ namespace KeyboardSports.Menu {
 			
 			switch( action ) {
 				case MenuActions.ExitGame:
-					Process.GetCurrentProcess().Kill();
+					PlayerPrefs.Save();
+					Application.Quit();
 					break;
 				case MenuActions.Resume:
 					if( this.cursorController ) {
