@@ -15,6 +15,8 @@ namespace KeyboardSports
     {
         static MacKeyboardInput instance;
 
+        static nativeKeyboardEvent hookCallback;
+
         public delegate void nativeKeyboardEvent(uint scancode, uint state);
 
         [DllImport("MacKeyboard")] private static extern int initializeHook(nativeKeyboardEvent callback);
@@ -38,9 +40,9 @@ namespace KeyboardSports
         {
             instance = this;
 
-            // The delegate passed to native code is not stored in a field here, so nothing in this
-            // class keeps it from collection.
-            initializeHook(KeyboardCallback);
+            // The delegate passed to native code is kept in a static field, so it is not collected.
+            hookCallback = KeyboardCallback;
+            initializeHook(hookCallback);
 
             // Create child gameobject for handling update functions
             updateGO = new GameObject("MacKeyboardInput");

@@ -20,6 +20,8 @@ namespace KeyboardSports
 
         static int hooks;
 
+        static nativeKeyboardEvent hookCallback;
+
         [DllImport("Win32Keyboard")]
         private static extern int initializeHook(nativeKeyboardEvent callback);
 
@@ -92,7 +94,8 @@ namespace KeyboardSports
             windowHandle = GetActiveWindow();
             ++hooks;
 
-            initializeHook(PrintLog);
+            hookCallback = PrintLog;
+            initializeHook(hookCallback);
 
             // Create child gameobject for handling update functions
             updateGO = new GameObject("NativeKeyboardInput");
