@@ -245,9 +245,9 @@ namespace KeyboardSports {
                 while (gong.hitCount == 0) yield return null;
 
                 // The gong moves only after the first hit, and the wait goes on until hitCount
-                // reaches 4, one more than the required 3.
+                // reaches the required 3.
                 StartCoroutine(gong.Begin());
-                while (gong.hitCount <= numberOfRequiredGongs) yield return null;
+                while (gong.hitCount < numberOfRequiredGongs) yield return null;
             }
 
             // Intro sequence done. Move gong out and start next wave
