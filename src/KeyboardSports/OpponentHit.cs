@@ -55,13 +55,13 @@ namespace KeyboardSports {
                 // The outer j loop repeats the same whole-array assignment once per material slot;
                 // one pass over k already covers every slot.
                 for (int j = 0, materialCount = renders[i].sharedMaterials.Length; j < materialCount; j++) {
-                    // Reading `.materials` gives per-renderer instances, so the hit swap does not
-                    // change shared assets.
-                    Material[] hitMaterials = renders[i].materials;
+                    // Reading `.sharedMaterials` gives a copy of the array without creating
+                    // per-renderer material instances; the shared assets themselves are not changed.
+                    Material[] hitMaterials = renders[i].sharedMaterials;
                     for (int k = 0, hitCount = hitMaterials.Length; k < hitCount; k++) {
                         hitMaterials[k] = hitMaterial;
                     }
-                    renders[i].materials = hitMaterials;
+                    renders[i].sharedMaterials = hitMaterials;
                 }
             }
         }
@@ -71,12 +71,12 @@ namespace KeyboardSports {
             // Awake, the indices would shift.
             int materialIndex = 0;
             for (int i = 0, count = renders.Length; i < count; i++) {
-                Material[] currentMaterials = renders[i].materials;
+                Material[] currentMaterials = renders[i].sharedMaterials;
                 for (int j = 0, materialCount = currentMaterials.Length; j < materialCount; j++) {
                     currentMaterials[j] = materials[materialIndex];
                     materialIndex++;
                 }
-                renders[i].materials = currentMaterials;
+                renders[i].sharedMaterials = currentMaterials;
             }
         }
 
