@@ -100,7 +100,7 @@ namespace KeyboardSports
             }
 
             // At the target the runner faces straight along +x at the base speed.
-            if (player.movement.IsAtTarget)
+            if (player != null && player.movement.IsAtTarget)
             {
                 targetSpeed = 2f;
                 LookTowards(Vector3.right);
