@@ -83,7 +83,8 @@ namespace KeyboardSports
 				Vector3 currentPosition_xz = new Vector3(transform.position.x, 0f, transform.position.z);
 
 				// speed is calculated by taking the minimum value between the actual speed and the distance between the target and the current position
-				float speed = Mathf.Min(runSpeed, Vector3.Distance(targetPosition_world, currentPosition_xz) / Time.fixedDeltaTime);
+				Vector3 toTarget = targetPosition_world - currentPosition_xz - baseVelocity * Time.fixedDeltaTime;
+				float speed = Mathf.Min(runSpeed, toTarget.magnitude / Time.fixedDeltaTime);
 
 				// calculates the velocity of the player by adding the baseVelocity to the normalized difference between the target and current position
 				rigid.velocity = baseVelocity + (targetPosition_world - currentPosition_xz).normalized;
@@ -91,8 +92,8 @@ namespace KeyboardSports
 				// sets the player's move direction to the player's velocity
 				MoveDir = rigid.velocity;
 
-				// multiplies the velocity by the calculated speed
-				rigid.velocity *= speed;
+				// adds the base velocity to the direction scaled by the calculated speed
+				rigid.velocity = baseVelocity + toTarget.normalized * speed;
 
 				// Arrival needs the player within 1 mm of the target in the xz plane.
 				if (Vector3.Distance(targetPosition_world, currentPosition_xz) < 0.001)
