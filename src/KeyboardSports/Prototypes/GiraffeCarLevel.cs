@@ -141,6 +141,9 @@ namespace KeyboardSports.Prototypes
 
             speech.StopAndClear();
 
+            // The player only starts moving toward the targeted key after it is set.
+            yield return new WaitUntil(() => _player.GetComponent<Rigidbody>().velocity.sqrMagnitude > 0f);
+
             RunPlayerOver();
 
         }
