@@ -182,8 +182,8 @@ namespace KeyboardSports.Prototypes
                 Vector3 rigid_vel = rigidbody.velocity;
                 // This is the force that makes the next step's velocity land exactly on
                 // destination: (displacement needed minus displacement from current velocity) /
-                // dt, times mass.
-                Vector3 jet_force = rigidbody.mass * (destination - origin - rigid_vel * dt) / dt;
+                // dt squared, times mass.
+                Vector3 jet_force = rigidbody.mass * (destination - origin - rigid_vel * dt) / (dt * dt);
                 rigidbody.AddForce(jet_force);
 
             }
