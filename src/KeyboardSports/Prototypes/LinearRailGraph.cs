@@ -47,10 +47,10 @@ namespace KeyboardSports.Prototypes
 
                     Vector3 forward = connection.End.position - connection.Start.position;
                     forward.Normalize();
-                    // Both directions store the same Start-to-End vector, so the forward looked up
-                    // from End toward Start still points from Start to End.
+                    // Each direction stores its own travel vector, so the forward looked up
+                    // from End toward Start points from End to Start.
                     connection.Start.ForwardLookup[connection.End] = forward;
-                    connection.End.ForwardLookup[connection.Start] = forward;
+                    connection.End.ForwardLookup[connection.Start] = -forward;
                 }
             }
         }
