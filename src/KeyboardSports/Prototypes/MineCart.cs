@@ -80,6 +80,7 @@ namespace KeyboardSports.Prototypes
                 {
                     _arrivalInertia = _rb.velocity;
                     _state = MovementState.Arrival;
+                    _accelerationRemainingTime = 0f;
                 }
                 // The timer is counted down after the checks, so Departure always runs at least
                 // one frame.
