@@ -409,11 +409,11 @@ namespace KeyboardSports.Prototypes {
             // The cosine value is computed but not used. The force is shaped by the signed angle
             // from up, mapped to -1..1.
             var angle = Vector3.SignedAngle(Vector3.up, dir, Vector3.back) / 180;
-            var forceScale = Mathf.InverseLerp(jumpInputRange.min, jumpInputRange.max, distance);
+            var forceScale = Mathf.InverseLerp(airInputRange.min, airInputRange.max, distance);
             Debug.DrawLine(this.transform.position, this.transform.position + dir * forceScale, Color.yellow, 5f);
             // Once x velocity reaches the cap, force that would speed it further is skipped. Force
             // against the motion is still applied.
-            if (this.rigidbody.velocity.x >= maxAirSteeringXVelocity && Vector3.Dot(dir, this.rigidbody.velocity) > 0) return;
+            if (Mathf.Abs(this.rigidbody.velocity.x) >= maxAirSteeringXVelocity && Vector3.Dot(dir, this.rigidbody.velocity) > 0) return;
             this.rigidbody.AddForce(dir * rigidbody.mass * airForceScale * airForceDistanceCurve.Evaluate(forceScale)
                 * airForceCosineCurve.Evaluate(angle), ForceMode.Impulse);
         }
