@@ -73,13 +73,14 @@ namespace KeyboardSports.Prototypes {
                     Movement.OnKeyUp(keyView);
                 }
             }
-            if (LastKey != null && key == LastKey)
+            bool releasedLastKey = LastKey != null && key == LastKey;
+            base.KeyUpHandler(key);
+            if (releasedLastKey)
             {
                 // LastKey is cleared even when input is ignored, so a later press is treated as
                 // new.
                 this.LastKey = null;
             }
-            base.KeyUpHandler(key);
         }
     }
 }
