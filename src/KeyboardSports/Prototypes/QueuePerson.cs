@@ -58,7 +58,7 @@ namespace KeyboardSports.Prototypes
         /// </summary>
         public void QueueMoved(int freePosition)
         {
-            if (freePosition == queuePosition - 1)
+            if (hasReserved && freePosition == queuePosition - 1)
             {
                 if (queue.TakeQueuePosition(freePosition))
                 {
