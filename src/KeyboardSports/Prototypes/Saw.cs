@@ -23,9 +23,9 @@ public class Saw : MonoBehaviour
     {
         if(rigidbody != null) {
             // Uses Time.deltaTime inside FixedUpdate, which Unity reports as the fixed step there.
-            rigidbody.MoveRotation(transform.rotation * Quaternion.AngleAxis(angVel * Time.deltaTime, axis));
+            rigidbody.MoveRotation(Quaternion.AngleAxis(angVel * Time.deltaTime, axis) * transform.rotation);
         } else {
-            transform.rotation = transform.rotation * Quaternion.AngleAxis(angVel * Time.deltaTime, axis);
+            transform.rotation = Quaternion.AngleAxis(angVel * Time.deltaTime, axis) * transform.rotation;
         }
     }
 }
