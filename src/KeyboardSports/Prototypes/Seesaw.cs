@@ -97,7 +97,7 @@ namespace KeyboardSports.Prototypes
             }
 
             // With zero velocity end stays 0, which still differs from the limits, and the
-            // division below is by zero.
+            // time below is then taken as infinite so the angle holds.
             float end = 0f;
             if (_velocity > 0f)
             {
@@ -110,7 +110,7 @@ namespace KeyboardSports.Prototypes
 
             // Seconds left to reach the limit at the current speed; e.g. 20 degrees away at 10 per
             // second gives 2.
-            var time = Mathf.Abs((end - startAngle) / _velocity);
+            var time = _velocity != 0f ? Mathf.Abs((end - startAngle) / _velocity) : Mathf.Infinity;
 
             // Steps the fraction of the remaining angle covered in one tick; with a 0.02 tick and
             // 2 seconds left that is 1%.
@@ -126,7 +126,9 @@ namespace KeyboardSports.Prototypes
                 PlayCreakSFX();
             }
             
-            Rb.MoveRotation(Quaternion.AngleAxis(target, transform.forward));
+            Vector3 localEuler = transform.localEulerAngles;
+            Quaternion parentRotation = transform.parent != null ? transform.parent.rotation : Quaternion.identity;
+            Rb.MoveRotation(parentRotation * Quaternion.Euler(localEuler.x, localEuler.y, target));
         }
 
         private void PlayCreakSFX()
