@@ -145,9 +145,9 @@ namespace KeyboardSports.Prototypes
 
             if(_playerKillable != null)
             {
-                // Subscribes on every run, and RestartCo starts this again after each death, so
-                // the handler is added again each time; the _isDead guard in Restart ignores the
-                // repeated calls.
+                // Removed before adding, since RestartCo starts this again after each death, so
+                // the level holds at most one handler.
+                _playerKillable.OnKill -= Restart;
                 _playerKillable.OnKill += Restart;
             }
 
@@ -284,7 +284,15 @@ namespace KeyboardSports.Prototypes
                 // Remembered so a death during the handover can stop and fade out the level being
                 // entered.
                 _ongoingTransitionLevel = connection.Level;
-                StartCoroutine(connection.Level.TransitionIn(connection.EntryKey));
+                connection.Level.StartCoroutine(connection.Level.TransitionIn(connection.EntryKey));
+
+                // Once the next level hands input back, this level no longer handles the player's death.
+                yield return new WaitUntil(() => _ongoingTransitionLevel == null || !_player.IgnoreInput);
+
+                if(_ongoingTransitionLevel != null && _playerKillable != null)
+                {
+                    _playerKillable.OnKill -= Restart;
+                }
             }
         }
 
