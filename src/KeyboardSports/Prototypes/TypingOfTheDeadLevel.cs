@@ -14,7 +14,7 @@ public class TypingOfTheDeadLevel : Level
     [SerializeField] private Transform player;
     [SerializeField] private ParticleSystem hitVfx = null;
 
-    const int allLayerMask = 11111111;
+    const int allLayerMask = ~0;
 
     [SerializeField] float hitRange = 100f;
     Keyboard.Key lastKey = null;
