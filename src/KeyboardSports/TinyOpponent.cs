@@ -132,12 +132,12 @@ namespace KeyboardSports {
                 // The car turns around when the playing-field collider is less than 1 unit ahead
                 // along its velocity, or when it has slowed below 75% of speed, for example after
                 // a collision. The null check keeps to one turn at a time.
-                if(turnAroundRoutine == null && hit.transform != null && hit.distance < 1f) {
+                if(opponent.isAlive && turnAroundRoutine == null && hit.transform != null && hit.distance < 1f) {
                     turnAroundRoutine = StartCoroutine(ArenaBorderReached());
                 }
             }
 
-            if(turnAroundRoutine == null && rigid.velocity.magnitude < speed * 0.75f) {
+            if(opponent.isAlive && turnAroundRoutine == null && rigid.velocity.magnitude < speed * 0.75f) {
                 turnAroundRoutine = StartCoroutine(ArenaBorderReached());
             }
 
