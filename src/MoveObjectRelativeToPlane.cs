@@ -68,7 +68,7 @@ public class MoveObjectRelativeToPlane : MonoBehaviour
 			rigid.AddTorque(Random.onUnitSphere * 100);
 			// Non-box objects can be hit again and lose child after child; a crate loses only its
 			// one lid.
-			if (_isNotBox && _lid.childCount > 0)
+			if (_isNotBox && transform.childCount > 0)
 				_lid = transform.GetChild(0);
 			else
 				_lid = null;
