@@ -109,8 +109,8 @@ public class MusicLeds : MonoBehaviour
         for (int c = 0; c < KeyboardLed.MAX_LED_COLUMN; c++) {
             // Reads bins 5..26, so it needs qSamples > 26; the default of 64 holds.
             int whichN = c + 5;
-            // A bin value of 0.04 gives full brightness; larger values overflow when cast to byte.
-            float dB = spectrum[whichN] / 0.04f; // moving it between 0 and 255
+            // A bin value of 0.04 gives full brightness; larger values are held at full brightness.
+            float dB = Mathf.Clamp01(spectrum[whichN] / 0.04f); // moving it between 0 and 255
             max = Mathf.Max(max, spectrum[whichN]);
 
             // brightness of led based on dB
