@@ -12,9 +12,9 @@ namespace Skating
         {
             get
             {
-                // Control points are stored in world space and then shifted by this object's
-                // position again, so the spiral's own offset is counted twice.
-                return path[path.Length - 1] + transform.position;
+                // Control points are stored in world space, so the last point is already the
+                // end position.
+                return path[path.Length - 1];
             }
         }
 
@@ -22,7 +22,7 @@ namespace Skating
         {
             // GetComponentsInChildren includes the parent itself, so the first point is the
             // parent's position.
-            Transform[] cps = controlPointsParent.GetComponentsInChildren<Transform>();
+            Transform[] cps = controlPointsParent.GetComponentsInChildren<Transform>(true);
             path = new Vector3[cps.Length];
             for (int i = 0; i < cps.Length; ++i)
             {
@@ -39,10 +39,10 @@ namespace Skating
         {
             if (path != null && path.Length > 0)
             {
-                // Returns the midpoint of neighbouring points; a ratio of 1 wraps the second point
-                // back to the first.
+                // Returns the midpoint of neighbouring points; a ratio of 1 keeps the second point
+                // on the last one.
                 int currIndex = Mathf.FloorToInt(ratio * (path.Length - 1));
-                return (path[currIndex] + path[(currIndex + 1) % path.Length]) * 0.5f;
+                return (path[currIndex] + path[Mathf.Min(currIndex + 1, path.Length - 1)]) * 0.5f;
             }
 
             return Vector3.zero;

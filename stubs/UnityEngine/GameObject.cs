@@ -56,18 +56,18 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 
-        public T[] GetComponentsInChildren<T>()
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
-            Collect(this, found);
+            Collect(this, found, includeInactive);
             return found.ToArray();
         }
 
-        static void Collect<T>(GameObject go, List<T> found)
+        static void Collect<T>(GameObject go, List<T> found, bool includeInactive)
         {
-            if (!go.activeInHierarchy) return;
+            if (!includeInactive && !go.activeInHierarchy) return;
             foreach (var c in go.components) if (c is T t && IsAlive(c)) found.Add(t);
-            foreach (var child in go.transform.children.ToArray()) Collect(child.gameObject, found);
+            foreach (var child in go.transform.children.ToArray()) Collect(child.gameObject, found, includeInactive);
         }
 
         public T GetComponentInParent<T>()
