@@ -86,7 +86,7 @@ public class SkyDivingFlyingObjects : MonoBehaviour
 			// Speed.
 			curSpeed = (StartSpeed * speedStatus) + (Speed * (1 - speedStatus));
 
-			if (speedStatus >= 1.0f)
+			if (speedStatus <= 0.0f)
 			{
 				hasSwitchedSpeed = true;
 				curSpeed = Speed;
@@ -122,7 +122,7 @@ public class SkyDivingFlyingObjects : MonoBehaviour
 
 				float viewPortEdgeOffset = 0.1f;
 
-				if (position.x < viewPortEdgeOffset && 1 - viewPortEdgeOffset > position.x || (position.y < viewPortEdgeOffset || 1 - viewPortEdgeOffset > position.y))
+				if (position.x < viewPortEdgeOffset || position.x > 1 - viewPortEdgeOffset || position.y < viewPortEdgeOffset || position.y > 1 - viewPortEdgeOffset)
 				{
 					Vector3 thrownIntoViewportPosition = Camera.main.WorldToViewportPoint(trans.position);
 
