@@ -164,10 +164,10 @@ public class SplashScreen : MonoBehaviour
 			return;
 		}
 
-		// Runs for a single frame before moving on, so each logo gets only one frame of partial
-		// fade.
+		// Fades over fadeOutDuration before moving on to the next logo.
 		animationStatus = Mathf.SmoothStep(0, 1, (Time.time - timeMarker) / curLogo.fadeOutDuration);
 		curLogo.SetAlpha(1 - animationStatus);
+		if (animationStatus < 1) return;
 		if (logoIndex < logos.Length - 1)
 		{
 			logoIndex++;
