@@ -49,7 +49,7 @@ namespace WwiseFake
         // under SFX is used.
         var splitted = filename.Split('.');
         string newFn = splitted[0];
-        clip = Resources.Load<AudioClip>("SFX" + Path.DirectorySeparatorChar + newFn);
+        clip = Resources.Load<AudioClip>("SFX/" + newFn);
       }
     }
 
