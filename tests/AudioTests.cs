@@ -39,14 +39,19 @@ public class AudioTests : GameTest
     {
         var audio = StartAudio();
         audio.music.transitions.Add(new Music.MusicTransition { name = "to_title", destinationPlaylist = "title" });
+        audio.music.transitions.Add(new Music.MusicTransition { name = "title_out", sourcePlaylist = "title", destinationPlaylist = "" });
 
         audio.LoadTransition("to_title");
         audio.StartPlaylistFromName("nope");
         audio.StartTransition("nope");
+        audio.StartTransition("title_out");
+        EngineHost.Frame();
 
         Assert.True(Title(audio).isLoaded);
         Assert.Contains("Playlist not found: nope", Log);
         Assert.Contains("Transition not found: nope", Log);
+        Assert.Contains("No transition, source not playing. Starting directly", Log);
+        Assert.DoesNotContain(Log, l => l.Contains("Exception"));
     }
 
     [Fact]

@@ -183,9 +183,8 @@ namespace WwiseFake
             }
 
             // GetPlaylistFromName may return null, and currentPlaylist is null before the first
-            // Play; a null destination matches a null currentPlaylist, which then throws on
-            // isPlaying.
-            if ((currentPlaylist == GetPlaylistFromName(transition.destinationPlaylist)) && currentPlaylist.isPlaying)
+            // Play; a null currentPlaylist never counts as already playing the destination.
+            if (currentPlaylist != null && (currentPlaylist == GetPlaylistFromName(transition.destinationPlaylist)) && currentPlaylist.isPlaying)
             {
                 yield break;
             }
@@ -205,7 +204,9 @@ namespace WwiseFake
             {
                 Debug.Log("No transition, source not playing. Starting directly");
                 MusicPlayList playlist = GetPlaylistFromName(transition.destinationPlaylist);
-                StartCoroutine(Play(playlist, exitType.Immediate,true));
+                // An empty or unknown destination has nothing to start.
+                if (playlist != null)
+                    StartCoroutine(Play(playlist, exitType.Immediate,true));
                 isInTransition = false;
                 yield break;
             }
@@ -701,7 +702,10 @@ namespace WwiseFake
                         yield return null;
                     }
 
-                    playlist.volume = 1f;
+                    if (!playlist.isMute)
+                    {
+                        playlist.volume = 1f;
+                    }
 
                     startTime = exitCueTime;
                     lastEntryCueTime = startTime;
