@@ -180,17 +180,17 @@ namespace KeyboardSports.Prototypes
 
         private void OnDrawGizmos()
         {
-            Vector3 cyan = runOverPlayerLine.position + Vector3.forward * 10f;
-            Vector3 gold = runOverPlayerLine.position - Vector3.forward * 10f;
+            Vector3 lineStart = runOverPlayerLine.position + Vector3.forward * 10f;
+            Vector3 lineEnd = runOverPlayerLine.position - Vector3.forward * 10f;
 
             Gizmos.color = Color.red;
-            Gizmos.DrawLine(cyan, gold);
+            Gizmos.DrawLine(lineStart, lineEnd);
 
-            cyan = disableCrouchLine.position + Vector3.forward * 10f;
-            gold = disableCrouchLine.position - Vector3.forward * 10f;
+            lineStart = disableCrouchLine.position + Vector3.forward * 10f;
+            lineEnd = disableCrouchLine.position - Vector3.forward * 10f;
 
             Gizmos.color = Color.blue;
-            Gizmos.DrawLine(cyan, gold);
+            Gizmos.DrawLine(lineStart, lineEnd);
         }
     }
 }
