@@ -35,7 +35,7 @@ namespace KeyboardSports
         private static extern int PrintANumber();
 
         [AOT.MonoPInvokeCallback(typeof(nativeKeyboardEvent))]
-        public void PrintLog(uint scancode, uint flags, uint isDown)
+        public void KeyboardCallback(uint scancode, uint flags, uint isDown)
         {
             KeyboardInput.KeyboardEvent k = new KeyboardInput.KeyboardEvent()
             {
@@ -94,7 +94,7 @@ namespace KeyboardSports
             windowHandle = GetActiveWindow();
             ++hooks;
 
-            hookCallback = PrintLog;
+            hookCallback = KeyboardCallback;
             initializeHook(hookCallback);
 
             // Create child gameobject for handling update functions
