@@ -52,7 +52,7 @@ namespace KeyboardSports
 
         public static uint UnitycodeToFalseScancode(uint unitycode)
         {
-            return ((uint)unitycode) + 1024;
+            return unitycode + 1024;
         }
 
         /// <summary>
