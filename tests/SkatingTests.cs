@@ -41,4 +41,45 @@ public class SkatingTests : GameTest
         Assert.Equal(yaw, player.transform.eulerAngles.y, 3);
         Assert.Equal(position, player.transform.position);
     }
+
+    [Fact]
+    public void SpotLightHighAboveCirclesItsKeyAndSlidesOntoTheEndKeyWhileThePlayerIsUnderIt()
+    {
+        var keyboard = new Keyboard(new DefaultKeyboardInput());
+        keyboard.Load(Layout("windows_default"));
+        var kv = TitleScene.KeyboardVisualizer();
+        kv.Initialize(keyboard);
+        var player = TitleScene.Player();
+        player.transform.position = new Vector3(100f, 0f, 0f);
+        player.Initialize(keyboard, kv, new KeyboardGraph(kv));
+        var movement = player.GetComponent<PlayerMovement>();
+        var light = new GameObject("SpotLight");
+        light.transform.position = new Vector3(0f, 10f, 0f);
+        light.transform.localScale = Vector3.one * 13f;
+        var spotLight = light.AddComponent<Skating.SpotLight>();
+        Set(spotLight, "moveSpeed", 1f);
+        Set(spotLight, "shrinkSpeed", 30f);
+        Set(spotLight, "endScale", Vector3.one * 13f);
+        bool done = false;
+        spotLight.SetIsDoneListener(() => done = true);
+        EngineHost.RunFrames(1);
+        spotLight.Initialize(movement);
+        Vector3 h = kv.GetVisualKey(KeyCode.H).transform.position;
+
+        // It rises back to its own height, then goes on round the ellipse about H.
+        float farthest = 0f;
+        for (int i = 0; i < 30; i++)
+        {
+            EngineHost.RunSeconds(1);
+            farthest = Mathf.Max(farthest, Mathf.Abs(light.transform.position.x - h.x));
+        }
+        Assert.True(farthest > 5f);
+        Assert.False(done);
+
+        // Under it, 10 units below: inside, as the light's height is left out.
+        player.transform.position = new Vector3(h.x, 0f, h.z);
+        Assert.True(EngineHost.RunUntil(() => done, 60 * 15));
+        Assert.True(movement.IsInSpotlight);
+        Assert.True(Vector3.Distance(light.transform.position, kv.GetVisualKey(KeyCode.T).transform.position) < 0.06f);
+    }
 }

@@ -88,7 +88,7 @@ namespace Skating
 
 				Vector3 comparePos = transform.position;
 				comparePos.y = playerTrans.position.y;
-				playerMovement.IsInSpotlight = Vector3.Distance(playerTrans.position, transform.position) < (CurRadius + 0.2f);
+				playerMovement.IsInSpotlight = Vector3.Distance(playerTrans.position, comparePos) < (CurRadius + 0.2f);
 
 				if (playerMovement.IsInSpotlight)
 				{
@@ -114,7 +114,9 @@ namespace Skating
 				}
 				// Moves to the next ellipse point within 0.25 units, so moveSpeed must keep the
 				// light able to reach each point.
-				if (Vector3.Distance(transform.position, pathCenter + curPositions[curIndex]) < distanceToSwitchTargetPos)
+				Vector3 switchPos = pathCenter + curPositions[curIndex];
+				switchPos.y = startY;
+				if (Vector3.Distance(transform.position, switchPos) < distanceToSwitchTargetPos)
 				{
 					curIndex = (curIndex + 1) % path.numOfPoints;
 				}
