@@ -40,6 +40,14 @@ public class SkatingTests : GameTest
         Assert.InRange(yaw, 0f, 23.5f);
         Assert.Equal(yaw, player.transform.eulerAngles.y, 3);
         Assert.Equal(position, player.transform.position);
+
+        // A warp through the base type moves the pathfinder's start node too.
+        movement.isUsingPathFinder = true;
+        Vector3 k = kv.GetVisualKey((KeyCode)'k').transform.position;
+        player.movement.WarpTo(kv.GetVisualKey((KeyCode)'k'));
+        movement.Target = kv.GetVisualKey((KeyCode)'l');
+        EngineHost.RunFrames(5);
+        Assert.True(player.transform.position.x > k.x);
     }
 
     [Fact]

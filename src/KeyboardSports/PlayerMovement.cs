@@ -224,7 +224,7 @@ namespace KeyboardSports
 		}
 
 		// gets the current node from the visual key, then puts the rigidbody to sleep, sets the position of the player to the new position
-		public virtual void WarpTo(KeyboardVisualizer.VisualKey vk)
+		public override void WarpTo(KeyboardVisualizer.VisualKey vk)
 		{
 			// The rigidbody sleeps before the teleport. target is set to the key, but no path is
 			// computed.
