@@ -395,11 +395,10 @@ namespace KeyboardSports.Street
             for (int i = 0, n = _opponentPrefabs.Count; i < n; i++)
             {
                 Opponent opponent = _opponentPrefabs[i].GetComponent<Opponent>();
-                // Add throws if two entries share a prefab; the ContainsKey check below never gets
-                // the chance to skip a duplicate.
-                _enabledOpponents.Add(opponent, new List<Opponent>(POOL_WARMUP_SIZE));
+                // A prefab listed twice (to weight its chance) gets one pool and one enabled list.
                 if (!_pools.ContainsKey(opponent))
                 {
+                    _enabledOpponents.Add(opponent, new List<Opponent>(POOL_WARMUP_SIZE));
                     var pool = new Pool<Opponent>(() => { return Instantiate(opponent); });
                     pool.WarmUp(POOL_WARMUP_SIZE);
                     _pools.Add(opponent, pool);

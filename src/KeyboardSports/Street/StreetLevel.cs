@@ -136,13 +136,11 @@ namespace KeyboardSports.Street
             for (int i = 0, count = _opponentPrefabs.Count; i < count; i++)
             {
                 var opp = _opponentPrefabs[i].GetComponent<Opponent>();
-                // The enabled list is added per prefab entry without a key check, so listing the
-                // same prefab twice in _opponentPrefabs throws here even though the pool check
-                // below tolerates it.
-                _enabledOpponents.Add(opp, new List<Opponent>(POOL_WARMUP_SIZE));
-                
+                // A prefab listed twice (to weight its chance) gets one pool and one enabled list.
                 if (!_pools.ContainsKey(opp))
                 {
+                    _enabledOpponents.Add(opp, new List<Opponent>(POOL_WARMUP_SIZE));
+
                     var pool = new Pool<Opponent>(() =>
                     {
                         return Instantiate(opp);
